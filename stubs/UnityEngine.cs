@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        public virtual string name { get; set; }
         internal bool destroyed, keep;
 
         // Unity's equality: a destroyed object compares equal to null.
@@ -36,6 +36,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) => Engine.destroys.Add((obj, Time.time + t));
         public static void DontDestroyOnLoad(Object target) => target.keep = true;
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
     }
 
     public class GameObject : Object
@@ -82,6 +83,7 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
