@@ -30,8 +30,8 @@ public class Gem : MonoBehaviour
             Manage.instance.coinText.transform.DOShakeScale(0.5f, 0.5f, 10, 45, true);
             Manage.instance.coinText.text = PlayerInfo.instance.coins.ToString();
             ParticleManager.instance.InsCoinPr(this.gameObject);
-            // Destroyed rather than returned to the pool.
-            Destroy(this.gameObject);
+            // Deactivated, so the pool hands it out again.
+            this.gameObject.SetActive(false);
 
         }
     }

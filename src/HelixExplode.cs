@@ -16,20 +16,20 @@ public class HelixExplode : MonoBehaviour
 
             int changeMaterial = Random.Range(0, Manage.instance.difficulty);
 
-            // Here 0 and 1 choose the normal material, the reverse of ThemeSet, so about
-            // 2/difficulty of the fragments show as safe.
+            // As in ThemeSet, 0 and 1 choose the hazard material, so about 2/difficulty of the
+            // fragments show as hazards.
             if (changeMaterial == 0 || changeMaterial == 1)
             {
 
 
-                transform.GetChild(i).GetComponent<Renderer>().sharedMaterial = Manage.instance.themes[Manage.instance.picker].normalPlatformMat;
+                transform.GetChild(i).GetComponent<Renderer>().sharedMaterial = Manage.instance.themes[Manage.instance.picker].gameOverPlatformMat;
 
 
 
             }
             else
             {
-                transform.GetChild(i).GetComponent<Renderer>().sharedMaterial = Manage.instance.themes[Manage.instance.picker].gameOverPlatformMat;
+                transform.GetChild(i).GetComponent<Renderer>().sharedMaterial = Manage.instance.themes[Manage.instance.picker].normalPlatformMat;
 
 
             }

@@ -183,7 +183,10 @@ public class GameTests
         Assert.Equal(PlayerInfo.instance.score - 1, Manage.instance.sliderInstance.value);
         Assert.False(ObjectPooler.Instance.poolDictionary["FirstBalloon"].Single().activeSelf);
         Assert.Contains(ObjectPooler.Instance.poolDictionary["OddHelix"], h => h.activeSelf && h.transform.position.y == -28f);
-        Assert.NotEmpty(Object.FindObjectsOfType<HelixExplode>());
+        Material normal = Manage.instance.themes[Manage.instance.picker].normalPlatformMat;
+        Renderer[] fragments = Object.FindObjectsOfType<HelixExplode>().SelectMany(e => Enumerable.Range(0, 8).Select(i => e.transform.GetChild(i).GetComponent<Renderer>())).ToArray();
+        Assert.NotEmpty(fragments);
+        Assert.True(fragments.Count(f => f.sharedMaterial == normal) * 2 > fragments.Length);
         Assert.True(Manage.instance.cam.transform.position.y < camera - 2f);
     }
 
@@ -243,13 +246,16 @@ public class GameTests
     public void GemsArePickedUpByTheBallAndTheDigger()
     {
         Playing("Normal", "Normal", gemFrequency: 1000000);
-        Manage.instance.SpawnGem(new Vector3(0f, 0.8f, 0f));
-        Assert.Contains("[sound] gem", Run("wait 2"));
-        Assert.Equal(("1", 1), (Manage.instance.coinText.text, PlayerInfo.instance.coins));
+        for (int i = 0; i < 3; i++) // the pool holds 2: the third goes round it
+        {
+            Manage.instance.SpawnGem(new Vector3(0f, 0.8f, 0f));
+            Assert.Contains("[sound] gem", Run("wait 2"));
+        }
+        Assert.Equal(("3", 3), (Manage.instance.coinText.text, PlayerInfo.instance.coins));
 
         Run("tap");
         Run("wait 5");
-        Assert.True(PlayerInfo.instance.coins > 1);
+        Assert.True(PlayerInfo.instance.coins > 3);
     }
 
     [Fact]
