@@ -101,7 +101,10 @@ public static class Program
                 if (!helix.activeInHierarchy || from < h || y > h + 0.5f)
                     continue;
                 if (y < h)
-                    ball.transform.position = new Vector3(ball.transform.position.x, y = h, ball.transform.position.z);
+                {
+                    y = h;
+                    ball.transform.position = new Vector3(ball.transform.position.x, h, ball.transform.position.z);
+                }
                 Vector3 d = ball.transform.position - helix.transform.position;
                 float angle = (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI) - helix.transform.rotation.eulerAngles.y;
                 int n = helix.transform.childCount;

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace GameAnalyticsSDK
 {
-    public enum GAProgressionStatus { Undefined, Start, Complete, Fail }
+    public enum GAProgressionStatus { Start, Complete, Fail }
 
     public static class GameAnalytics
     {
@@ -45,4 +45,4 @@ public static class Vibration
     public static void Vibrate(long milliseconds) => Debug.Log("[vibrate] " + milliseconds + " ms");
 }
 
-public enum UIFeedbackType { Selection, ImpactLight, ImpactMedium, ImpactHeavy, Success, Warning, Error }
+public enum UIFeedbackType { Selection, Success, Warning, Error }
