@@ -218,7 +218,6 @@ namespace UnityEngine
                         Kill(g);
                     d.obj.destroyed = true;
                 }
-            Input.down = false;
             frame++;
         }
 

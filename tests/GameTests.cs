@@ -70,8 +70,7 @@ public class GameTests
     [Fact]
     public void SavedRecordComesBackInANewPlayerInfo()
     {
-        PlayerPrefs.DeleteAll();
-        PlayerInfo.instance = null;
+        NewPlayer();
         PlayerInfo saved = new GameObject("PlayerInfo").AddComponent<PlayerInfo>();
         Engine.Frame();
         Assert.Equal((1, 10, true), (saved.level, saved.totalHelixCount, saved.playSound));
