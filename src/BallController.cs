@@ -136,12 +136,14 @@ public class BallController : MonoBehaviour
         changeRotation = true;
 
         // startCoroutine keeps a single rotation-changing coroutine running at a time.
-        // OnTriggerStay re-arms it and clears changeRotation, which ends the loop.
+        // OnTriggerStay re-arms it and clears changeRotation, which ends the loop; a loop still
+        // waiting then is stopped here before the next one starts.
         if (changeRotation && startCoroutine)
         {
             hoop = col.gameObject;
 
-            StartCoroutine(WaitForChangeRotation());
+            StopCoroutine("WaitForChangeRotation");
+            StartCoroutine("WaitForChangeRotation");
         }
 
     }

@@ -107,6 +107,8 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public void StartCoroutine(IEnumerator routine) => Engine.Step(new Engine.Routine { owner = this, steps = routine });
+        public void StartCoroutine(string methodName) => Engine.Step(new Engine.Routine { owner = this, name = methodName, steps = (IEnumerator)Engine.Call(this, methodName) });
+        public void StopCoroutine(string methodName) => Engine.routines.RemoveAll(r => r.owner == this && r.name == methodName);
 
         internal override Component CopyTo(GameObject owner)
         {
@@ -150,7 +152,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
-        static readonly List<Routine> routines = new List<Routine>();
+        internal static readonly List<Routine> routines = new List<Routine>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static string scene, pendingScene;
@@ -159,6 +161,7 @@ namespace UnityEngine
         internal class Routine
         {
             public MonoBehaviour owner;
+            public string name;
             public IEnumerator steps;
             public float wakeAt;
         }
@@ -251,12 +254,12 @@ namespace UnityEngine
             }
         }
 
-        internal static void Call(MonoBehaviour m, string name, object argument = null)
+        internal static object Call(MonoBehaviour m, string name, object argument = null)
         {
             (Type, string) key = (m.GetType(), name);
             if (!methods.TryGetValue(key, out MethodInfo method))
                 methods[key] = method = m.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            method?.Invoke(m, BindingFlags.DoNotWrapExceptions, null, method.GetParameters().Length == 0 ? null : new[] { argument }, null);
+            return method?.Invoke(m, BindingFlags.DoNotWrapExceptions, null, method.GetParameters().Length == 0 ? null : new[] { argument }, null);
         }
 
         static MonoBehaviour[] Behaviours() => objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();

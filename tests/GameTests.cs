@@ -150,6 +150,23 @@ public class GameTests
 
         Program.Frames(4f);
         Assert.True(spin * helix.angularVelocity.y < 0f);
+
+        // Halting on the third helix while the first one's turn still waits: one turn every 4 s.
+        Playing("Normal", "GameOver");
+        Run("tap");
+        Run("wait");
+        Rigidbody next = BallController.instance.hoop.transform.root.GetComponent<Rigidbody>();
+        int last = -200;
+        for (int frame = 0; frame < 500; frame++)
+        {
+            spin = next.angularVelocity.y;
+            Program.Frames(0.02f);
+            if (next.angularVelocity.y != spin)
+            {
+                Assert.True(frame - last >= 195, $"turned again after {frame - last} frames");
+                last = frame;
+            }
+        }
     }
 
     [Fact]
