@@ -185,7 +185,7 @@ public class Manage : MonoBehaviour
     void LevelGenerate()
     {
 
-        objectPooler.SpawnFromPool("FirstBalloon", new Vector3(0f, 0f, 0f), Quaternion.identity);
+        objectPooler.SpawnFromPool("FirstBalloon", Vector3.zero, Quaternion.identity);
         ball.transform.position = new Vector3(0, 2f, -2.3f);
 
         helixOffset -= yGap;
