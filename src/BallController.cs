@@ -218,7 +218,7 @@ public class BallController : MonoBehaviour
 
     #region CustomFunctions
 
-    void Expolde(GameObject go)
+    void Explode(GameObject go)
     {
         AudioManager.instance.SoundPop();
         ParticleManager.instance.InsHoopExplode(go);
@@ -231,7 +231,7 @@ public class BallController : MonoBehaviour
         dropScore += 1;
 
         ParticleManager.instance.prCamParticles.gameObject.SetActive(true);
-        Expolde(go);
+        Explode(go);
         digFirst = false;
         // Hides the whole helix root so the pool can reuse it.
         go.gameObject.transform.root.gameObject.SetActive(false);
