@@ -272,7 +272,6 @@ public class Manage : MonoBehaviour
     /// </summary>
     void ThemeSet()
     {
-        int hoopChildCount = diskOdd.transform.childCount;
 
 
 
